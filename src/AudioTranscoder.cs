@@ -115,6 +115,7 @@ namespace AudioTranscoder
                 _fileNameInput = _args[0];
                 this.OpenFile(_fileNameInput);
                 this.DoOutputFile();
+                this.AddWaveTab(_fileNameInput);
             }
         }
 
@@ -515,6 +516,12 @@ namespace AudioTranscoder
 
         private void CheckDone()
         {
+            // Polls each tab's _done flag until every tab has finished encoding.
+            while (this.tabWaves.TabPages.Cast<TabPage>().Any(page => !(page.Controls[0] as WaveTab)._done))
+            {
+                Thread.Sleep(100);
+            }
+
             this.reenableUiAfterEncodingMultiple();
         }
 

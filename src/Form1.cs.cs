@@ -9,7 +9,6 @@ using Un4seen.Bass.Misc;
 using Un4seen.Bass.AddOn.Enc;
 using System.Collections.Generic;
 using Un4seen.Bass.AddOn.Tags;
-using Un4seen.Bass.AddOn.Mix;
 using System.Threading;
 
 
