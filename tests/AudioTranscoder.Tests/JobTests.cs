@@ -17,7 +17,7 @@ namespace AudioTranscoder.Tests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "transcoder-" + Guid.NewGuid().ToString("N"));
         private readonly DropForm form = new DropForm();
-        private readonly string prefix = new ResourceManager("AudioTranscoder.Properties.Resources", typeof(DropForm).BaseType.Assembly).GetString("OutputPrefix");
+        private readonly string prefix = new ResourceManager("AudioTranscoder.Properties.Resources", typeof(AudioTranscoder).Assembly).GetString("OutputPrefix");
 
         public JobTests()
         {
