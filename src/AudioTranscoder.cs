@@ -195,10 +195,12 @@ namespace AudioTranscoder
         private string GetOutputFileDestination()
         {
             string dest = string.Empty;
-            // Takes the drive letter from the path root; for example "D:\Music\a.wav" gives "D".
-            DriveInfo driveInfo = new DriveInfo(Path.GetPathRoot(_fileNameInput).Substring(0, 1));
+            // Takes the drive letter from the full path's root; for example "D:\Music\a.wav" gives "D".
+            // A network share ("\\server\share") has no drive letter and is never a CD.
+            string root = Path.GetPathRoot(Path.GetFullPath(_fileNameInput));
+            DriveInfo driveInfo = root.StartsWith("\\") ? null : new DriveInfo(root.Substring(0, 1));
 
-            if (driveInfo.DriveType == DriveType.CDRom)
+            if (driveInfo != null && driveInfo.DriveType == DriveType.CDRom)
             {
                 _ = MessageBox.Show(
                     "You've selected audio from a CD. We can't write to your CD, so please choose a folder for the new file.",
@@ -413,6 +415,7 @@ namespace AudioTranscoder
                 {
                     _zoomEnd = this.WF2.Wave.data.Length - 1;
                     _zoomStart = _zoomEnd - this.WF2.Position2Frames(_zoomDistance) + 1;
+                    if (_zoomStart < 0) _zoomStart = 0;
                     _zoomStartBytes = this.WF2.Frame2Bytes(_zoomStart);
                 }
             }
@@ -567,6 +570,14 @@ namespace AudioTranscoder
             // Create the file stream
             _stream = Bass.BASS_StreamCreateFile(this._fileNameInput, 0, 0, BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_STREAM_PRESCAN | BASSFlag.BASS_SAMPLE_FLOAT);
 
+            // A file the library can't decode gives no stream, so nothing is encoded.
+            if (_stream == 0)
+            {
+                this.updateEncodingStatusLabelText("Encoding failed: " + Bass.BASS_ErrorGetCode());
+                this.reenableUiAfterEncoding();
+                return;
+            }
+
             BASS_CHANNELINFO info = new BASS_CHANNELINFO();
             Bass.BASS_ChannelGetInfo(_stream, info);
 
@@ -637,7 +648,7 @@ namespace AudioTranscoder
             // "1:5.250 s", and 5 s 250 ms shows "5.250 s".
             this.updateEncodingStatusLabelText(
                 string.Format(
-                    "Finished encoding in: {0}{1}{2}{3}{4}.{5} s",
+                    "Finished encoding in: {0}{1}{2}{3}{4}.{5:000} s",
                     t.Hours > 0 ? t.Hours.ToString() : "",
                     t.Hours > 0 ? ":" : "",
                     t.Minutes > 0 ? t.Minutes.ToString() : "",
@@ -775,7 +786,7 @@ namespace AudioTranscoder
             {
                 if (c.InvokeRequired)
                 {
-                    disableUiAfterEncodingDelegate del = reenableUiAfterEncoding;
+                    disableUiAfterEncodingDelegate del = disableUiBeforeEncoding;
                     c.Invoke(del);
                 }
                 else

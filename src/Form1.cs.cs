@@ -92,9 +92,11 @@ namespace AudioTranscoder
 		string GetOutputFileDestination()
 		{
 			string fileNameList = string.Empty;
-			// Only the first character of the path root is used as the drive name.
-			DriveInfo drive = new DriveInfo(Path.GetPathRoot(_fileNameInput).Substring(0, 1));
-			if (drive.DriveType == DriveType.CDRom)
+			// Only the first character of the full path's root is used as the drive name. A network
+			// share (\\server\share) has no drive letter and is never a CD.
+			string root = Path.GetPathRoot(Path.GetFullPath(_fileNameInput));
+			DriveInfo drive = root.StartsWith("\\") ? null : new DriveInfo(root.Substring(0, 1));
+			if (drive != null && drive.DriveType == DriveType.CDRom)
 			{
 				MessageBox.Show("You've selected audio from a CD. We can't write to your CD, so please choose a folder for the new file.", "Choose a folder", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				FolderBrowserDialog f2 = new FolderBrowserDialog()
@@ -289,11 +291,12 @@ namespace AudioTranscoder
 				_zoomStart = WF2.Position2Frames(pos);
 				_zoomStartBytes = WF2.Frame2Bytes(_zoomStart);
 				_zoomEnd = _zoomStart + WF2.Position2Frames(_zoomDistance) - 1;
-				// Moves the window back so it ends on the last frame.
+				// Moves the window back so it ends on the last frame, but not before frame 0.
 				if (_zoomEnd >= WF2.Wave.data.Length)
 				{
 					_zoomEnd = WF2.Wave.data.Length - 1;
 					_zoomStart = _zoomEnd - WF2.Position2Frames(_zoomDistance) + 1;
+					if (_zoomStart < 0) _zoomStart = 0;
 					_zoomStartBytes = WF2.Frame2Bytes(_zoomStart);
 				}
 			}
@@ -314,8 +317,12 @@ namespace AudioTranscoder
 			if (!IsUiReadyToEncode())
 			{
 				MessageBox.Show("Please check that all the required inputs are completed:" + Environment.NewLine + Environment.NewLine + " * Input" + Environment.NewLine + " * Output " + Environment.NewLine + " * Encoder format" + Environment.NewLine + " * Encoder quality", "Need Inputs Completed", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				// Nothing to encode: the tab counts as done, so the window's controls come back.
+				_done = true;
 				return;
 			}
+			// Cleared for this run; reenableUiAfterEncoding sets it again when the run ends.
+			_done = false;
 			object obj = _encoder;
 			disableUiBeforeEncoding();
 			// Background thread, so closing the application does not wait for an encode in
@@ -333,7 +340,7 @@ namespace AudioTranscoder
 			{
 				if (control.InvokeRequired)
 				{
-					disableUiAfterEncodingDelegate d = new disableUiAfterEncodingDelegate(reenableUiAfterEncoding);
+					disableUiAfterEncodingDelegate d = new disableUiAfterEncodingDelegate(disableUiBeforeEncoding);
 					control.Invoke(d);
 				}
 				else {
@@ -363,7 +370,7 @@ namespace AudioTranscoder
 			return ((txtFileToEncode.Text.Length > 0
 				&& File.Exists(txtFileToEncode.Text)
 				&& txtDestination.Text.Length > 0
-				&& _encoder.Length >= 0)); // have an encoding chosen
+				&& _encoder.Length > 0)); // have an encoding chosen
 		}
 
 		/// <summary>
@@ -384,6 +391,13 @@ namespace AudioTranscoder
 				// FLOAT matches the float buffer. DECODE means data is pulled with ChannelGetData,
 				// not played. PRESCAN gives an exact length for the progress figure.
 				_stream = Bass.BASS_StreamCreateFile(_fileNameInput, 0, 0, BASSFlag.BASS_SAMPLE_FLOAT | BASSFlag.BASS_STREAM_DECODE | BASSFlag.BASS_STREAM_PRESCAN);
+				// A file the library can't decode gives no stream: nothing is encoded.
+				if (_stream == 0)
+				{
+					updateEncodingStatusLabelText("Encoding failed: " + Bass.BASS_ErrorGetCode());
+					reenableUiAfterEncoding();
+					return;
+				}
 
                 //Run some simple tests of data in the stream
                 BASS_CHANNELINFO info = new BASS_CHANNELINFO();
@@ -444,7 +458,7 @@ namespace AudioTranscoder
 				TimeSpan tered = new TimeSpan(DateTime.Now.Ticks);
 				TimeSpan took = tered.Subtract(untered);
 				// Example: 1 min 5.250 s shows "1:5.250 s"; under a minute it shows "5.250 s".
-				updateEncodingStatusLabelText(String.Format("Finished encoding in: {0}{1}{2}{3}{4}.{5} s",  
+				updateEncodingStatusLabelText(String.Format("Finished encoding in: {0}{1}{2}{3}{4}.{5:000} s",  
 					took.Hours > 0 ? took.Hours.ToString() : "",
 					took.Hours > 0 ? ":" : "" ,
 					took.Minutes > 0 ? took.Minutes.ToString() : "",

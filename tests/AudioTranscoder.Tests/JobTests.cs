@@ -111,6 +111,39 @@ namespace AudioTranscoder.Tests
 
             WaitFor(() => this.Find("btnEncodeNow").Enabled, "the encoding");
             Assert.Contains("codec_name=\"mp3\"", Probe(output));
+
+            // Encode Now again, once the first run's last UI calls are through: the window waits
+            // for this run too.
+            Stopwatch pause = Stopwatch.StartNew();
+            WaitFor(() => pause.ElapsedMilliseconds > 500, "a pause");
+            ((Button)this.Find("btnEncodeNow")).PerformClick();
+            WaitFor(() => this.Find("btnEncodeNow").Enabled, "the second encoding");
+            Assert.True(tab.Controls.Cast<Control>().All(control => control.Enabled));
+            Assert.StartsWith("Finished encoding in", tab.Controls["lblEncodingStatus"].Text);
+        }
+
+        [Fact]
+        public void CommandLineFileInTheCurrentFolderThatIsNotAudioEndsInAFailure()
+        {
+            File.WriteAllText(Path.Combine(this.folder, "notes.txt"), "not audio");
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = this.folder;
+            try
+            {
+                this.Start("notes.txt");
+                WaveTab tab = Assert.Single(this.Tabs());
+                Assert.Equal(this.prefix + "notes.flac", tab.Controls["txtDestination"].Text);
+
+                ((Button)this.Find("btnEncodeNow")).PerformClick();
+
+                WaitFor(() => this.Find("btnEncodeNow").Enabled, "the encoding");
+                Assert.StartsWith("Encoding failed", tab.Controls["lblEncodingStatus"].Text);
+                Assert.False(File.Exists(Path.Combine(this.folder, this.prefix + "notes.flac")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
         }
 
         private void Start(params string[] args)
