@@ -202,7 +202,7 @@ namespace AudioTranscoder
 
             if (driveInfo != null && driveInfo.DriveType == DriveType.CDRom)
             {
-                _ = MessageBox.Show(
+                MessageBox.Show(
                     "You've selected audio from a CD. We can't write to your CD, so please choose a folder for the new file.",
                     "Choose a folder",
                     MessageBoxButtons.OK,
@@ -293,7 +293,7 @@ namespace AudioTranscoder
 
         #region EVENTS
         #region TIMER_GUI
-        private void pictureBox1_Resize(object sender, EventArgs e)
+        private void pbxWaveform_Resize(object sender, EventArgs e)
         {
             // re-draw
             this.DrawWave();
@@ -315,7 +315,7 @@ namespace AudioTranscoder
 
         private void DrawWavePosition(long pos, long len)
         {
-            // A zero length would make samplesPerPixel zero and the division below meaningless, so
+            // A zero length would make bytesPerPixel zero and the division below meaningless, so
             // the overlay is cleared instead.
             if ((len == 0) || (pos < 0))
             {
@@ -325,7 +325,7 @@ namespace AudioTranscoder
             Bitmap bmp = null;
             Graphics g = null;
             Pen pen1 = null;
-            double samplesPerPixel = 0;
+            double bytesPerPixel = 0;
 
             try
             {
@@ -356,11 +356,11 @@ namespace AudioTranscoder
 
                     // From here pos is relative to the visible window.
                     pos -= this._zoomStartBytes;
-                    samplesPerPixel = (double)len / (double)pbxWaveform.Width;
+                    bytesPerPixel = (double)len / (double)pbxWaveform.Width;
                 }
                 else
                 {
-                    samplesPerPixel = (double)len / (double)pbxWaveform.Width;
+                    bytesPerPixel = (double)len / (double)pbxWaveform.Width;
                 }
 
                 // optional: add some device latency
@@ -373,7 +373,7 @@ namespace AudioTranscoder
 
                 // For example, len 1,000,000 bytes over 500 px gives 2000 bytes per pixel, so pos
                 // 300,000 lands at x = 150.
-                int x = (int)Math.Round(pos / samplesPerPixel);
+                int x = (int)Math.Round(pos / bytesPerPixel);
                 g.DrawLine(pen1, x, 0, x, pbxWaveform.Height - 1);
 
                 // Black becomes transparent, so only the red line overlays the waveform in
@@ -424,7 +424,7 @@ namespace AudioTranscoder
             this.DrawWave();
         }
 
-        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        private void pbxWaveform_MouseDown(object sender, MouseEventArgs e)
         {
             if (this.WF2 == null) return;
 
@@ -540,7 +540,7 @@ namespace AudioTranscoder
 
                 return;
             }
-            string obj = cbxEncodingFormat.Text.ToLower();
+            string encoderType = cbxEncodingFormat.Text.ToLower();
 
             // Disable the UI. Re-enable it after the encoder is done.
             this.disableUiBeforeEncoding();
@@ -549,7 +549,7 @@ namespace AudioTranscoder
             // touches the UI only through the Invoke helpers.
             this.encodingThread = new Thread(new ParameterizedThreadStart(this.EncodeToXXT));
             this.encodingThread.IsBackground = true;
-            this.encodingThread.Start(obj);
+            this.encodingThread.Start(encoderType);
         }
 
         private void EncodeToXXT(object obj)
@@ -778,7 +778,7 @@ namespace AudioTranscoder
             }
         }
 
-        private delegate void disableUiAfterEncodingDelegate();
+        private delegate void disableUiBeforeEncodingDelegate();
 
         private void disableUiBeforeEncoding()
         {
@@ -786,7 +786,7 @@ namespace AudioTranscoder
             {
                 if (c.InvokeRequired)
                 {
-                    disableUiAfterEncodingDelegate del = disableUiBeforeEncoding;
+                    disableUiBeforeEncodingDelegate del = disableUiBeforeEncoding;
                     c.Invoke(del);
                 }
                 else

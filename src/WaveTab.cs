@@ -91,7 +91,7 @@ namespace AudioTranscoder
 		/// not to pick a new directory to encode to).</returns>
 		string GetOutputFileDestination()
 		{
-			string fileNameList = string.Empty;
+			string dest = string.Empty;
 			// Only the first character of the full path's root is used as the drive name. A network
 			// share (\\server\share) has no drive letter and is never a CD.
 			string root = Path.GetPathRoot(Path.GetFullPath(_fileNameInput));
@@ -99,16 +99,15 @@ namespace AudioTranscoder
 			if (drive != null && drive.DriveType == DriveType.CDRom)
 			{
 				MessageBox.Show("You've selected audio from a CD. We can't write to your CD, so please choose a folder for the new file.", "Choose a folder", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-				FolderBrowserDialog f2 = new FolderBrowserDialog()
+				FolderBrowserDialog folderBrowser = new FolderBrowserDialog()
 				{
 					SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.MyMusic)
 				};
-				DialogResult r = f2.ShowDialog();
-				if (r == DialogResult.OK)
+				if (folderBrowser.ShowDialog() == DialogResult.OK)
 				{
 					// Example: source "Track01.cda" with "mp3" gives the chosen folder, a
 					// backslash, the prefix, then "Track01.mp3".
-					fileNameList = f2.SelectedPath + "\\" + Properties.Resources.OutputPrefix + Path.ChangeExtension(Path.GetFileName(_fileNameInput),"." + _encoder);
+					dest = folderBrowser.SelectedPath + "\\" + Properties.Resources.OutputPrefix + Path.ChangeExtension(Path.GetFileName(_fileNameInput),"." + _encoder);
 				}
 				else
 				{
@@ -121,9 +120,9 @@ namespace AudioTranscoder
 			{
                 // Example: "C:\Music\a.flac" with "mp3" gives "C:\Music\" plus the prefix plus
                 // "a.mp3".
-                fileNameList = Path.Combine(Path.GetDirectoryName(_fileNameInput) , Properties.Resources.OutputPrefix + Path.ChangeExtension(Path.GetFileName(_fileNameInput) , "." + _encoder));
+                dest = Path.Combine(Path.GetDirectoryName(_fileNameInput) , Properties.Resources.OutputPrefix + Path.ChangeExtension(Path.GetFileName(_fileNameInput) , "." + _encoder));
 			}
-			return fileNameList;
+			return dest;
 		}
 
 		// set up the WaveForm renderer
@@ -197,10 +196,10 @@ namespace AudioTranscoder
 					len = WF2.Frame2Bytes(_zoomEnd) - _zoomStartBytes;
 					// When the marker enters the window's last 10 frames, the window moves so the
 					// marker sits 10 frames from its left edge.
-					long predefined = (long)10 * WF2.Wave.bpf;
-					if (pos > _zoomStartBytes + len - predefined)
+					long marginBytes = 10 * WF2.Wave.bpf;
+					if (pos > _zoomStartBytes + len - marginBytes)
 					{
-						_zoomStart = WF2.Position2Frames(pos - predefined);
+						_zoomStart = WF2.Position2Frames(pos - marginBytes);
 						_zoomStartBytes = WF2.Frame2Bytes(_zoomStart);
 						_zoomEnd = _zoomStart + WF2.Position2Frames(_zoomDistance) - 1;
 						// Past the end, the window is pinned to the last frame and its start is
@@ -258,12 +257,12 @@ namespace AudioTranscoder
 
 
 		// paint the new WaveForm bmp
-		private void pictureBox1_Resize(object sender, EventArgs e)
+		private void pbxWaveform_Resize(object sender, EventArgs e)
 		{
 			DrawWave();
 		}
 
-		private delegate void disableUiAfterEncodingDelegate();
+		private delegate void disableUiBeforeEncodingDelegate();
 		private delegate void reenableUiAfterEncodingDelegate();
 		private delegate void updateEncodingStatusLabelTextDelegate(string newText);
 
@@ -305,7 +304,7 @@ namespace AudioTranscoder
 		}
 
 		// main picture clicked - set new pos.
-		private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+		private void pbxWaveform_MouseDown(object sender, MouseEventArgs e)
 		{
 			if (WF2 == null) return;
 			WF2.GetBytePositionFromX(e.X, pbxWaveform.Width, _zoomStart, _zoomEnd);
@@ -323,14 +322,13 @@ namespace AudioTranscoder
 			}
 			// Cleared for this run; reenableUiAfterEncoding sets it again when the run ends.
 			_done = false;
-			object obj = _encoder;
 			disableUiBeforeEncoding();
 			// Background thread, so closing the application does not wait for an encode in
 			// progress.
 			encodingThread = new Thread(new ParameterizedThreadStart(EncodeToXXT));
 			encodingThread.IsBackground = true;
 			// The encoder name reaches EncodeToXXT as the thread argument.
-			encodingThread.Start(obj);
+			encodingThread.Start(_encoder);
 		}
 
 		private void disableUiBeforeEncoding()
@@ -340,7 +338,7 @@ namespace AudioTranscoder
 			{
 				if (control.InvokeRequired)
 				{
-					disableUiAfterEncodingDelegate d = new disableUiAfterEncodingDelegate(disableUiBeforeEncoding);
+					disableUiBeforeEncodingDelegate d = new disableUiBeforeEncodingDelegate(disableUiBeforeEncoding);
 					control.Invoke(d);
 				}
 				else {
@@ -380,7 +378,7 @@ namespace AudioTranscoder
 		private void EncodeToXXT(object obj)
 		{
 			// get start time so we can see how long this took us
-			TimeSpan untered = new TimeSpan(DateTime.Now.Ticks);
+			TimeSpan start = new TimeSpan(DateTime.Now.Ticks);
 			string type = (string)obj;
 			updateEncodingStatusLabelText("");
 			// Any earlier stream is freed before a new decode stream is opened on the same field.
@@ -455,8 +453,8 @@ namespace AudioTranscoder
 				baseEnc.Stop();
 				Bass.BASS_StreamFree(_stream);
 				
-				TimeSpan tered = new TimeSpan(DateTime.Now.Ticks);
-				TimeSpan took = tered.Subtract(untered);
+				TimeSpan end = new TimeSpan(DateTime.Now.Ticks);
+				TimeSpan took = end.Subtract(start);
 				// Example: 1 min 5.250 s shows "1:5.250 s"; under a minute it shows "5.250 s".
 				updateEncodingStatusLabelText(String.Format("Finished encoding in: {0}{1}{2}{3}{4}.{5:000} s",  
 					took.Hours > 0 ? took.Hours.ToString() : "",
