@@ -356,11 +356,11 @@ namespace AudioTranscoder
 
                     // From here pos is relative to the visible window.
                     pos -= this._zoomStartBytes;
-                    bytesPerPixel = (double)len / (double)pbxWaveform.Width;
+                    bytesPerPixel = (double)len / pbxWaveform.Width;
                 }
                 else
                 {
-                    bytesPerPixel = (double)len / (double)pbxWaveform.Width;
+                    bytesPerPixel = (double)len / pbxWaveform.Width;
                 }
 
                 // optional: add some device latency
@@ -483,18 +483,18 @@ namespace AudioTranscoder
         private bool IsUiReadyToEncodeMultiple()
         {
             return (
-                (cbxEncodingFormat.SelectedIndex >= 0 ? true : false) &&
-                (tabWaves.TabPages.Count > 0 ? true : false)
+                cbxEncodingFormat.SelectedIndex >= 0 &&
+                tabWaves.TabPages.Count > 0
                 );
         }
 
         private bool IsUiReadyToEncode()
         {
             return (
-                (txtFileToEncode.Text.Length > 0 ? true : false) &&
-                (File.Exists(txtFileToEncode.Text) ? true : false) &&
-                (txtDestination.Text.Length > 0 ? true : false) &&
-                (cbxEncodingFormat.SelectedIndex >= 0 ? true : false)
+                txtFileToEncode.Text.Length > 0 &&
+                File.Exists(txtFileToEncode.Text) &&
+                txtDestination.Text.Length > 0 &&
+                cbxEncodingFormat.SelectedIndex >= 0
                 );
         }
 
@@ -631,7 +631,7 @@ namespace AudioTranscoder
                 // {0:P} multiplies the fraction by 100; for example 5,000,000 of 20,000,000 bytes
                 // shows "Encoding : 25.00 %".
                 this.updateEncodingStatusLabelText(
-                    string.Format("Encoding : {0:P}", (float)playedBytes / (float)totalBytes)
+                    string.Format("Encoding : {0:P}", (float)playedBytes / totalBytes)
                     );
             }
 

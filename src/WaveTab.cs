@@ -217,10 +217,10 @@ namespace AudioTranscoder
 					}
 					// Makes the position relative to the window's left edge.
 					pos -= _zoomStartBytes;
-					bytesPerPixel = (double)len / (double)pbxWaveform.Width;
+					bytesPerPixel = (double)len / pbxWaveform.Width;
 				}
 				else {
-					bytesPerPixel = (double)len / (double)pbxWaveform.Width;
+					bytesPerPixel = (double)len / pbxWaveform.Width;
 				}
 
 				// correct the position for the wave display
@@ -234,7 +234,7 @@ namespace AudioTranscoder
 
 				// Example: width 500 and len 1,000,000 bytes give 2000 bytes per pixel, so pos
 				// 500,000 lands at x = 250.
-				int x = (int)Math.Round((double)pos / bytesPerPixel);
+				int x = (int)Math.Round(pos / bytesPerPixel);
 				graphics.DrawLine(pen, x, 0, x, pbxWaveform.Height - 1);
 
 				// make black areas transparent - the little trick to overlay the WaveForm and Position marker
@@ -446,7 +446,7 @@ namespace AudioTranscoder
 					long streamLength = Bass.BASS_ChannelGetLength(_stream);
 					long progPos = Bass.BASS_ChannelGetPosition(_stream);
 					// Example: position 2,500,000 of 10,000,000 bytes shows 25.00 %.
-					updateEncodingStatusLabelText(String.Format("Encoding : {0:P}" , (float)progPos / (float)streamLength));
+					updateEncodingStatusLabelText(String.Format("Encoding : {0:P}" , (float)progPos / streamLength));
 				}
 
 				// Stop comes before freeing the stream so the encoder can finish the file.
